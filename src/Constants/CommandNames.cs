@@ -1,0 +1,9 @@
+namespace LANNOLOR.Welrilio.PropertyExplorer.Constants
+{
+    /// <summary>
+    /// Adds no names; inherited constants are reachable through this class.
+    /// </summary>
+    public class CommandNames : Interface.Constants.CommandNames
+    {
+    }
+}

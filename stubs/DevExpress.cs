@@ -76,10 +76,12 @@ namespace DevExpress.XtraBars.Ribbon
 
         /// <summary>
         /// Takes a key press; the second key of an item's shortcut, right after its first, clicks it.
-        /// Returns whether the key was used.
+        /// Modifier keys alone are passed over. Returns whether the key was used.
         /// </summary>
         public bool ProcessShortcut(Keys keys)
         {
+            var keyCode = keys & Keys.KeyCode;
+            if (keyCode == Keys.ControlKey || keyCode == Keys.ShiftKey || keyCode == Keys.Menu) return false;
             var item = Items.FirstOrDefault(i => i.ItemShortcut != null && i.ItemShortcut.Key1 == _pendingKey && i.ItemShortcut.Key2 == keys);
             _pendingKey = item == null && Items.Any(i => i.ItemShortcut != null && i.ItemShortcut.Key1 == keys) ? keys : Keys.None;
             item?.PerformClick();

@@ -287,8 +287,8 @@ namespace LANNOLOR.Welrilio.PropertyExplorer
             if (this._currentTableName == table.TableName)
             {
                 // The column set changed, so the cached row is re-read to match the new column
-                // positions before the bag is rebuilt.
-                _currentRowData = table.GetRow(_currentRowMUID).Data.ToArray();
+                // positions before the bag is rebuilt; with no row selected it stays empty.
+                _currentRowData = string.IsNullOrEmpty(_currentRowMUID) ? null : table.GetRow(_currentRowMUID).Data.ToArray();
                 this.View.UpdatePropertyExplorer(new object[] { UpdatePropertyBag(table) });
             }
         }

@@ -44,6 +44,7 @@ namespace Host
             Valves.AddDomainValue("Material", 1, "Steel", "1");
             Valves.AddDomainValue("Material", 2, "Cast iron", "1");
             Valves.AddDomainValue("Material", 3, "PVC", "2");
+            Valves.AddDomainValue("Material", 4, "Steel", "2");
             Valves.AddRow("Valve 1", "150", "1", "1", "1", "V1", "2026-01-05");
             Valves.AddRow("Valve 2", "200", "2", "3", "2", "V2", "2026-02-10");
             Valves.AddRow("Valve 3", "80", "1", "2", "3", "V3", "2026-03-15");

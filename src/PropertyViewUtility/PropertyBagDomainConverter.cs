@@ -27,9 +27,12 @@ namespace LANNOLOR.Welrilio.PropertyExplorer.PropertyViewUtility
             var propertyBag = context.Instance as PropertyBag;
             if (propertyBag != null && context.PropertyDescriptor != null)
             {
-                SortedList<int, string> domainList = propertyBag.TableContainer.GetDomain(propertyBag.Table.TableName, context.PropertyDescriptor.Name, null);
-                // Unmatched text yields the default pair, so it becomes key 0. With duplicate
-                // texts the lowest code wins, since SortedList is ordered by key.
+                // The text is looked up in the domain as GetStandardValues filtered it for this row,
+                // so a text listed under several filter values maps to the code that was offered.
+                string filterColumnName = propertyBag.Table.Columns[context.PropertyDescriptor.Name].DomainFilterField;
+                string searchValue = !string.IsNullOrEmpty(filterColumnName) ? propertyBag.Table.GetInt(propertyBag.Muid, (filterColumnName)).ToString() : null;
+                SortedList<int, string> domainList = propertyBag.TableContainer.GetDomain(propertyBag.Table.TableName, context.PropertyDescriptor.Name, searchValue);
+                // Unmatched text yields the default pair, so it becomes key 0.
                 int key = domainList.FirstOrDefault((domain) => domain.Value == (value as string)).Key;
                 // The code goes back as a string, formatted with the grid's culture.
                 return key.ToString(culture);

@@ -66,15 +66,15 @@ namespace LANNOLOR.Welrilio.PropertyExplorer.PropertyViewUtility
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
             var statusCode = -1;
-            // A string value is parsed as a stored code. If parsing fails, TryParse sets the code
-            // to 0, not -1, so 0 is then looked up like any other code.
+            // A string value is parsed as a stored code. Text that is not a code keeps -1.
             if (value != null && value.GetType() == typeof(string))
             {
                 // do this conversion here because of someone could have filled in a status code in nasc directly
-                int.TryParse(value as string, out statusCode);
+                if (!int.TryParse(value as string, out statusCode)) statusCode = -1;
             }
 
-            // Only non-string values keep -1 here, and they go straight to the base conversion.
+            // Non-string values and text that is not a code keep -1 here, and they go straight to
+            // the base conversion.
             if (statusCode != -1)
             {
                 var propertyBag = context.Instance as PropertyBag;

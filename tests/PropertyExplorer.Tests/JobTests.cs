@@ -166,6 +166,10 @@ namespace PropertyExplorer.Tests
             Shell.MapView.SelectedIndex = 0;
             Shell.AddUserDefinedColumn();
             Assert.Equal("User column 1", Properties["User1"].DisplayName);
+
+            Shell.DeleteRow();
+            Shell.AddUserDefinedColumn();
+            Assert.Empty(Shown);
         }
 
         [Fact]

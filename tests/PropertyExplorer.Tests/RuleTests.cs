@@ -24,6 +24,9 @@ namespace PropertyExplorer.Tests
             Assert.Equal("0", converter.ConvertFrom(material, Culture, "Gold"));
             Assert.Equal("PVC", converter.ConvertTo(material, Culture, "3", typeof(string)));
             Assert.Equal("7", converter.ConvertTo(material, Culture, "7", typeof(string)));
+
+            Shell.MapView.SelectedIndex = 1;
+            Assert.Equal("4", converter.ConvertFrom(Entry("Material"), Culture, "Steel"));
         }
 
         [Fact]

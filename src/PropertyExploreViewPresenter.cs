@@ -111,16 +111,12 @@ namespace LANNOLOR.Welrilio.PropertyExplorer
             {
                 var colDef = table.Columns[i];
                 if (colDef.IsHiddenColumn) continue;  // omit hidden columns from display
-                
-                var Header = colDef.Header;
-                var fileKeyName = colDef.Field;
-                var category = colDef.Category;
 
                 // Every field is exposed as a string; the converter picks status code lookup
                 // first, then domain lookup, else plain text.
-                var propSpec = new PropertySpec(fileKeyName, typeof (string), category)
+                var propSpec = new PropertySpec(colDef.Field, typeof (string), colDef.Category)
                 {
-                    DisplayName = Header,
+                    DisplayName = colDef.Header,
                     ConverterTypeName = colDef.StatusCodeType != -1 ? typeof(PropertyBagStatusCodeConverter).AssemblyQualifiedName :
                               (colDef.IsDomain ? typeof(PropertyBagDomainConverter).AssemblyQualifiedName : 
                                                  typeof(PropertyBagTableFieldConvertor).AssemblyQualifiedName)
@@ -425,12 +421,12 @@ namespace LANNOLOR.Welrilio.PropertyExplorer
                 case InMemObjOperation.ObjCreate:
                 case InMemObjOperation.ObjEdit:
                     // Create and edit select the first object of the batch.
-                    _currentInMemObj = ((object[])e.InMemObjects) == null ? null : ((object[])e.InMemObjects)[0];
+                    _currentInMemObj = e.InMemObjects == null ? null : ((object[])e.InMemObjects)[0];
                     needUpdate = true;
                     break;
                 case InMemObjOperation.ObjDelete:
                     // Delete clears the view only when the deleted object is the one shown.
-                    if (((object[])e.InMemObjects) != null && 
+                    if (e.InMemObjects != null && 
                         ReferenceEquals(_currentInMemObj, ((object[])e.InMemObjects)[0]))
                     {
                         _currentInMemObj = null;

@@ -543,15 +543,15 @@ namespace LANNOLOR.Welrilio.PropertyExplorer
         //property bag delegate(event)
         private void propertyBag_SetValue(object sender, PropertySpecEventArgs e)
         {
-            var fileKeyName = e.Property.Name;
+            var fieldName = e.Property.Name;
             var strValue = e.Value as string;
             var table = DataTables[_currentTableName];
             if (table != null)
             {
                 // The view is passed as sender so the resulting DbTableSynchronizing event is
                 // skipped by this presenter.
-                table.SetValueByCommand(_currentRowMUID, fileKeyName, strValue, View, true);
-                var colIndex = table.Columns.GetIndex(fileKeyName);
+                table.SetValueByCommand(_currentRowMUID, fieldName, strValue, View, true);
+                var colIndex = table.Columns.GetIndex(fieldName);
                 // Keeps the cache in step with the value just written, since the sync event for it
                 // is ignored.
                 _currentRowData[colIndex] = e.Value as string;

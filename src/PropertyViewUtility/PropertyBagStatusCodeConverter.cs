@@ -45,7 +45,7 @@ namespace LANNOLOR.Welrilio.PropertyExplorer.PropertyViewUtility
                         // When no name matches, FirstOrDefault yields a default pair whose key is
                         // 0, so an unknown name converts to "0" instead of falling through to the
                         // base converter.
-                        return statusCodes.FirstOrDefault(domain => domain.Value == value as string).Key.ToString(culture);
+                        return statusCodes.FirstOrDefault(statusCode => statusCode.Value == value as string).Key.ToString(culture);
                     }
                 }
             }

@@ -11,7 +11,7 @@ using LANNOLOR.Welrilio.PropertyExplorer.PropertyViewUtility;
 
 namespace PropertyExplorer.Tests
 {
-    public class JobTests : ShellTest
+    public class FeatureTests : ShellTest
     {
         [Fact]
         public void ModuleLoadPutsThePropertiesButtonOnBothSitesAndRegistersTheView()
